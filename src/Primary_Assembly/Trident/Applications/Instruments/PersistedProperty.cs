@@ -1,0 +1,11 @@
+using System;
+
+namespace Torrimex.PanelInstruments
+{
+    internal class PersistedProperty : Attribute
+    {
+        public PersistedProperty()
+        {
+        }
+    }
+}
