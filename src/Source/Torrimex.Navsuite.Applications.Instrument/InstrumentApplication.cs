@@ -1,13 +1,10 @@
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Applications.Common;
-using Torrimex.Toolkit;
-using Torrimex.Toolkit.Options;
 using System.Windows.Forms;
 using Torrimex.Navsuite.Data.GlobalData;
 using System.Xml.Serialization;
 using Torrimex.Toolkit.ExceptionManagement;
 using Torrimex.PanelInstruments;
-using Torrimex.Toolkit.Communications;
 using Torrimex.Navsuite.ServerStatusTracking;
 
 namespace Torrimex.Navsuite.Applications.Instrument

@@ -5,21 +5,12 @@ using Torrimex.Navsuite.UI;
 using Torrimex.Navsuite.Common.UI;
 using Torrimex.Navsuite.Applications.Common;
 using Torrimex.PanelInstruments;
-using Torrimex.Toolkit;
 using Torrimex.Toolkit.LanguageTranslation;
-using Torrimex.Toolkit.Communications;
 using Torrimex.Navsuite.Common;
-using Torrimex.Toolkit.Patterns.Publisher;
-#if DEBUG
-using Torrimex.Navsuite.WindowLogging;
-#endif
 using System.Windows.Forms;
 using System.Drawing;
-using Torrimex.Toolkit.Options;
 using System.Xml.Serialization;
 using Torrimex.Toolkit.ExceptionManagement;
-using Torrimex.Toolkit.ExceptionManagement.DialogBox;
-using Torrimex.Toolkit.DataCaching;
 
 namespace Torrimex.Navsuite.Applications.Instrument
 {

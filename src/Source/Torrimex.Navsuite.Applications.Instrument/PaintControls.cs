@@ -298,3 +298,188 @@ namespace Torrimex.PanelInstruments
         #endregion . IFocusable
     }
 }
+
+namespace Torrimex.PanelInstruments
+{
+    /// <summary>
+    /// A selectable cutout of the dashboard selector: a frame whose border shows
+    /// whether it is selected or focused, around an inner panel holding the added
+    /// control (the thumbnail of a layout). A mouse click on it, or the tick key
+    /// while it has focus, raises <see cref="SelectedEventHandler"/>.
+    /// </summary>
+    public class PanelDashboard : UserControl, ICutout, IFocusable
+    {
+        private const int BORDER_WIDTH = 4;
+
+        private bool _focused = false;
+        private bool _selected = false;
+
+        private Color _focusColor = Color.CornflowerBlue;
+        private Color _selectColor = Color.Red;
+        private Color _notSelectedOrFocusedColor;
+        private Color _borderColor;
+
+        private PanelNoBackgroundPaint _innerPanel;
+
+        /// <summary>
+        /// Creates a PanelDashboard whose border has the given colour while it
+        /// is neither selected nor focused.
+        /// </summary>
+        /// <param name="prNotSelectedOrFocusedColor">The border colour when neither selected nor focused</param>
+        public PanelDashboard(Color prNotSelectedOrFocusedColor)
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.ResizeRedraw, true);
+
+            _notSelectedOrFocusedColor = prNotSelectedOrFocusedColor;
+            _borderColor = prNotSelectedOrFocusedColor;
+
+            _innerPanel = new PanelNoBackgroundPaint();
+            _innerPanel.Dock = DockStyle.Fill;
+            _innerPanel.Click += new EventHandler(Cutout_Click);
+
+            Padding = new Padding(BORDER_WIDTH);
+            Controls.Add(_innerPanel);
+            Click += new EventHandler(Cutout_Click);
+        }
+
+        /// <summary>
+        /// Adds a control to the inner panel; a click on it selects this cutout.
+        /// </summary>
+        /// <param name="prControl">The control to show inside the border</param>
+        public void AddControl(Control prControl)
+        {
+            prControl.Click += new EventHandler(Cutout_Click);
+            _innerPanel.Controls.Add(prControl);
+        }
+
+        /// <summary>
+        /// Paints the border in the colour of the current state.
+        /// </summary>
+        /// <param name="e">The current paint event</param>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+
+            // the inner panel covers all but the border, so filling the client area paints the border
+            if (_borderColor.A != 0)
+            {
+                using (Brush brush = new SolidBrush(_borderColor))
+                {
+                    e.Graphics.FillRectangle(brush, ClientRectangle);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the border colour and repaints.
+        /// </summary>
+        private void SetBorderColor(Color prColor)
+        {
+            _borderColor = prColor;
+            Invalidate();
+        }
+
+        /// <summary>
+        /// A click on the cutout or on the added control selects the cutout, as the tick key does.
+        /// </summary>
+        private void Cutout_Click(object sender, EventArgs e)
+        {
+            HandleTickKey();
+        }
+
+        #region ICutout Members
+
+        /// <summary>
+        /// Gets or sets if the control is selected
+        /// </summary>
+        public bool Selected
+        {
+            get { return _selected; }
+            set
+            {
+                _selected = value;
+                SetBorderColor(value ? _selectColor : (_focused ? _focusColor : _notSelectedOrFocusedColor));
+            }
+        }
+
+        /// <summary>
+        /// The event that gets fired when this item is selected
+        /// </summary>
+        public event EventHandler SelectedEventHandler;
+
+        #endregion
+
+        #region IFocusable Members
+
+        /// <summary>
+        /// The size of the focus indicator
+        /// </summary>
+        public Size FocusSize { get { return Size; } }
+
+        /// <summary>
+        /// The center of the focus indicator.
+        /// </summary>
+        public Point FocusCenter
+        {
+            get
+            {
+                Point focusCenter = Location;
+                focusCenter.Offset(Width >> 1, Height >> 1);
+                return focusCenter;
+            }
+        }
+
+        /// <summary>
+        /// Displays the focus indicator
+        /// </summary>
+        bool IFocusable.ShowFocus
+        {
+            get { return _focused; }
+            set
+            {
+                _focused = value;
+                SetBorderColor(value ? _focusColor : (_selected ? _selectColor : _notSelectedOrFocusedColor));
+            }
+        }
+
+        /// <summary>
+        /// Returns whether a control can currently get focus.
+        /// </summary>
+        public bool CanGetFocus { get { return Visible; } }
+
+        /// <summary>
+        /// Spatial requests are not handled in this class.
+        /// </summary>
+        public bool HandleFocusRequest(FocusRequest req) { return false; }
+
+        /// <summary>
+        /// Not handled in this class.
+        /// </summary>
+        public void ReceiveFocusFrom(IFocusable previous) { }
+
+        /// <summary>
+        /// The tick key selects this cutout.
+        /// </summary>
+        /// <returns>Whether the focusable has reacted on the key press</returns>
+        public bool HandleTickKey()
+        {
+            if (SelectedEventHandler != null)
+            {
+                SelectedEventHandler(this, EventArgs.Empty);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The cross key is not handled in this class.
+        /// </summary>
+        public bool HandleCrossKey() { return false; }
+
+        /// <summary>
+        /// Returns the parent of the Focusable.
+        /// </summary>
+        Control IFocusable.Parent { get { return Parent; } }
+
+        #endregion
+    }
+}

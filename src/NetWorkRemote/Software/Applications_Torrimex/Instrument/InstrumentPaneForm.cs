@@ -75,6 +75,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         private bool _panelChanged;
         private bool _newPanelInProgress;
         private bool _isClearInProgress;
+        private bool _isInstrumentsBar;
         private Dashboard _dashboard;
         private Dashboards _dashboards;
         private object _cutoutSelection;
@@ -1443,9 +1444,9 @@ namespace Torrimex.Navsuite.Applications.Instrument
         public void DoConfigGaugeSaveChanges()
         {
             this.SavePanel();
-            this.DrawDashboard(_currentPanelID);
-
             this.MinimizePane();
+
+            this.DrawDashboard(_currentPanelID);
         }
 
         /// <summary>
@@ -2043,9 +2044,9 @@ namespace Torrimex.Navsuite.Applications.Instrument
                 this.SavePanel();
             }
 
-            this.DrawDashboard(_currentPanelID);
-
             this.MinimizePane();
+
+            this.DrawDashboard(_currentPanelID);
         }
         #endregion
 

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Torrimex.Navsuite.DataCaching;
-using Torrimex.Toolkit.DataCaching;
 
 namespace Torrimex.Navsuite.Applications.Instrument.DataCacheAccessors
 {
