@@ -37,6 +37,11 @@ namespace InstrumentHost
             _barPane = CreatePane("Bar");
             EventMediatorFacade.Subscribe(this, true);
             LayoutPanes();
+
+            if (_mainPane is PaneBaseControl)
+            {
+                ActivatePane((PaneBaseControl)_mainPane);
+            }
         }
 
         /// <summary>
@@ -108,6 +113,14 @@ namespace InstrumentHost
             }
 
             LayoutPanes();
+        }
+
+        /// <summary>
+        /// Keys the focused control leaves go to the pane the user works in.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            return (_activePane != null && _activePane.HandleShellKey(keyData)) || base.ProcessCmdKey(ref msg, keyData);
         }
 
         protected override void OnResize(EventArgs e)

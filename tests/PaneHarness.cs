@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -124,8 +123,7 @@ namespace Instrument.Tests
         /// <summary>A key as the window hands it to the pane.</summary>
         public static void Key(this PaneBaseControl prPane, Keys prKey)
         {
-            Message message = new Message();
-            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(prPane, new object[] { message, prKey });
+            prPane.HandleShellKey(prKey);
             Application.DoEvents();
         }
 

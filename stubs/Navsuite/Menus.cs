@@ -341,14 +341,24 @@ namespace Torrimex.Navsuite.Common.UI
             get { return _currentPanel; }
         }
 
+        /// <summary>
+        /// Shows the named panel; the keyboard focus, when it was in the menu, moves to the new panel.
+        /// </summary>
         public void SetCurrentPanel(string prPanelName)
         {
+            bool hadFocus = ContainsFocus;
+            _currentPanel = _panels[prPanelName];
+            _currentPanel.Visible = true;
+
             foreach (SoftKeyPanel panel in _panels.Values)
             {
-                panel.Visible = (panel.Name == prPanelName);
+                panel.Visible = (panel == _currentPanel);
             }
 
-            _currentPanel = _panels[prPanelName];
+            if (hadFocus && _currentPanel.GetFirstButton() != null)
+            {
+                _currentPanel.GetFirstButton().Select();
+            }
 
             if (CurrentPanelChanged != null)
             {

@@ -555,33 +555,28 @@ namespace Torrimex.Navsuite.Applications.Common
         /// <summary>
         /// The shell's keys: arrows move the focus, Enter is the tick key, Escape the cross key
         /// (or closes the open dialog), Tab moves between the menu and the pane's content.
-        /// An open dialog keeps the other keys for its own controls.
+        /// An open dialog or message keeps the other keys for its own controls (returns false).
         /// </summary>
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        public bool HandleShellKey(Keys prKey)
         {
             if (_message != null)
             {
-                return base.ProcessCmdKey(ref msg, keyData);
+                return false;
             }
 
             if (HasOpenDialogs)
             {
-                if (keyData == Keys.Escape)
+                NavDialog dialog = _openDialogs[_openDialogs.Count - 1];
+
+                if (prKey == Keys.Escape && !dialog.HandleCrossKey())
                 {
-                    NavDialog dialog = _openDialogs[_openDialogs.Count - 1];
-
-                    if (!dialog.HandleCrossKey())
-                    {
-                        CloseDialog(dialog);
-                    }
-
-                    return true;
+                    CloseDialog(dialog);
                 }
 
-                return base.ProcessCmdKey(ref msg, keyData);
+                return prKey == Keys.Escape;
             }
 
-            switch (keyData)
+            switch (prKey)
             {
                 case Keys.Up:
                     return _PaneFocusManager.Move(FocusRequest.Up);
@@ -601,7 +596,12 @@ namespace Torrimex.Navsuite.Applications.Common
                     return true;
             }
 
-            return base.ProcessCmdKey(ref msg, keyData);
+            return false;
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            return HandleShellKey(keyData) || base.ProcessCmdKey(ref msg, keyData);
         }
 
         #endregion
