@@ -37,12 +37,6 @@ namespace Torrimex.Navsuite.UI
 
     public class NodeClickedEventArgs : EventArgs
     {
-        public string Code;
-
-        public NodeClickedEventArgs(string prCode)
-        {
-            Code = prCode;
-        }
     }
 
     public delegate void NodeClicked(object sender, NodeClickedEventArgs e);
@@ -231,7 +225,7 @@ namespace Torrimex.Navsuite.UI
         {
             if (TreeNodeSelected != null)
             {
-                TreeNodeSelected(this, new NodeClickedEventArgs(e.Node.Tag as string));
+                TreeNodeSelected(this, new NodeClickedEventArgs());
             }
         }
 

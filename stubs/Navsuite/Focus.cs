@@ -79,14 +79,6 @@ namespace Torrimex.Navsuite.Common.UI
         private FocusPolicy2D _policy = new FocusPolicy2D(FocusPolicy2D.Axis.Y, 1);
         private IFocusable _focused;
 
-        /// <summary>
-        /// The item that has the focus, or null.
-        /// </summary>
-        public IFocusable Focused
-        {
-            get { return _focused; }
-        }
-
         public void SetPolicy(FocusPolicy2D prPolicy)
         {
             _policy = prPolicy;

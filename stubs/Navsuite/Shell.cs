@@ -295,14 +295,6 @@ namespace Torrimex.Navsuite.Applications.Common
             set { _paneLastFocus = value; }
         }
 
-        /// <summary>
-        /// The item that has the focus in this pane.
-        /// </summary>
-        public IFocusable FocusedItem
-        {
-            get { return _PaneFocusManager.Focused; }
-        }
-
         public bool HasOpenDialogs
         {
             get { return _openDialogs.Count > 0; }

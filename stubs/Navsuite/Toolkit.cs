@@ -16,29 +16,18 @@ using Torrimex.Navsuite.SharedLocalModules;
 namespace Torrimex.Navsuite.ConfigurationResources
 {
     /// <summary>
-    /// Reads read-only configuration DataSets shipped in the Resources folder.
+    /// Reads the configuration DataSets shipped in the Resources folder.
     /// </summary>
     public static class ConfigurationResourceRetriever
     {
         /// <summary>
-        /// A new <typeparamref name="T"/> filled from <c>&lt;stubs folder&gt;/Resources/&lt;T name&gt;.xml</c>
-        /// (left empty, with a note on standard error, when the file is missing).
+        /// A new T filled from Resources/&lt;T name&gt;.xml.
         /// </summary>
         public static T GetDataSet<T>() where T : DataSet, new()
         {
             T dataSet = new T();
-            string file = Path.Combine(DataDirectoryHelper.ResourcesPath, typeof(T).Name + ".xml");
-
-            if (File.Exists(file))
-            {
-                dataSet.ReadXml(file, dataSet.Tables.Count > 0 ? XmlReadMode.IgnoreSchema : XmlReadMode.Auto);
-                dataSet.AcceptChanges();
-            }
-            else
-            {
-                Console.Error.WriteLine("[Warning] ConfigurationResourceRetriever: no resource file " + file);
-            }
-
+            dataSet.ReadXml(Path.Combine(DataDirectoryHelper.ResourcesPath, typeof(T).Name + ".xml"), XmlReadMode.IgnoreSchema);
+            dataSet.AcceptChanges();
             return dataSet;
         }
     }
@@ -47,8 +36,8 @@ namespace Torrimex.Navsuite.ConfigurationResources
 namespace Torrimex.Toolkit.LanguageTranslation
 {
     /// <summary>
-    /// Language translation: texts by key from <c>&lt;stubs folder&gt;/Resources/Strings.xml</c>
-    /// (<c>&lt;Strings&gt;&lt;String Key="..."&gt;text&lt;/String&gt;&lt;/Strings&gt;</c>), loaded once.
+    /// Language translation: texts by key from Resources/Strings.xml
+    /// (&lt;Strings&gt;&lt;String Key="..."&gt;text&lt;/String&gt;&lt;/Strings&gt;).
     /// </summary>
     public static class LT
     {
@@ -57,73 +46,56 @@ namespace Torrimex.Toolkit.LanguageTranslation
         /// </summary>
         public const string NoValue = "---";
 
-        private static readonly object _syncRoot = new object();
-        private static readonly HashSet<string> _notedMissing = new HashSet<string>(StringComparer.Ordinal);
-        private static readonly Lazy<Dictionary<string, string>> _strings = new Lazy<Dictionary<string, string>>(LoadStrings);
+        private static Dictionary<string, string> _strings;
 
         /// <summary>
-        /// Invariant number format used for channel values.
+        /// The number format channel values are written in.
         /// </summary>
-        public static NumberFormatInfo NumberFmt { get { return CultureInfo.InvariantCulture.NumberFormat; } }
-
-        /// <summary>
-        /// The text for the key; a missing key returns the key itself (noted once on standard error).
-        /// </summary>
-        public static string Get(string prKey) { return Lookup(prKey, true); }
-
-        /// <summary>
-        /// As <see cref="Get"/>, without noting a missing key.
-        /// </summary>
-        public static string GetOptional(string prKey) { return Lookup(prKey, false); }
-
-        private static string Lookup(string prKey, bool prNoteMissing)
+        public static NumberFormatInfo NumberFmt
         {
-            if (prKey == null)
-            {
-                return string.Empty;
-            }
-
-            string text;
-
-            if (_strings.Value.TryGetValue(prKey, out text))
-            {
-                return text;
-            }
-
-            if (prNoteMissing)
-            {
-                lock (_syncRoot)
-                {
-                    if (_notedMissing.Add(prKey))
-                    {
-                        Console.Error.WriteLine("[Warning] LT: no text for key \"" + prKey + "\"");
-                    }
-                }
-            }
-
-            return prKey;
+            get { return CultureInfo.InvariantCulture.NumberFormat; }
         }
 
-        private static Dictionary<string, string> LoadStrings()
+        /// <summary>
+        /// The text for the key; a missing key is noted on standard error and returned itself.
+        /// </summary>
+        public static string Get(string prKey)
         {
-            Dictionary<string, string> strings = new Dictionary<string, string>(StringComparer.Ordinal);
-            string file = Path.Combine(DataDirectoryHelper.ResourcesPath, "Strings.xml");
-
-            if (!File.Exists(file))
+            if (!Strings.ContainsKey(prKey))
             {
-                Console.Error.WriteLine("[Warning] LT: no string table at " + file);
-                return strings;
+                Console.Error.WriteLine("[Warning] LT: no text for key \"" + prKey + "\"");
             }
 
-            XmlDocument document = new XmlDocument();
-            document.Load(file);
+            return GetOptional(prKey);
+        }
 
-            foreach (XmlElement element in document.SelectNodes("/Strings/String"))
+        /// <summary>
+        /// The text for the key, else the key itself.
+        /// </summary>
+        public static string GetOptional(string prKey)
+        {
+            string text;
+            return Strings.TryGetValue(prKey, out text) ? text : prKey;
+        }
+
+        private static Dictionary<string, string> Strings
+        {
+            get
             {
-                strings[element.GetAttribute("Key")] = element.InnerText;
-            }
+                if (_strings == null)
+                {
+                    _strings = new Dictionary<string, string>();
+                    XmlDocument document = new XmlDocument();
+                    document.Load(Path.Combine(DataDirectoryHelper.ResourcesPath, "Strings.xml"));
 
-            return strings;
+                    foreach (XmlElement element in document.SelectNodes("/Strings/String"))
+                    {
+                        _strings[element.GetAttribute("Key")] = element.InnerText;
+                    }
+                }
+
+                return _strings;
+            }
         }
     }
 }
@@ -137,10 +109,7 @@ namespace Torrimex.Toolkit.ExceptionManagement
     {
         public static void Publish(Exception prException)
         {
-            if (prException != null)
-            {
-                Console.Error.WriteLine("[Exception] " + prException);
-            }
+            Console.Error.WriteLine("[Exception] " + prException);
         }
     }
 }
@@ -152,21 +121,16 @@ namespace Torrimex.Navsuite.Logging
     /// </summary>
     public class TraceLogFilter
     {
-        private readonly string _name;
+        private string _name;
 
         public TraceLogFilter(string prName)
         {
-            _name = prName ?? string.Empty;
+            _name = prName;
         }
-
-        public string Name { get { return _name; } }
 
         public void WriteLine(TraceLevel prLevel, string prMessage)
         {
-            if (prLevel != TraceLevel.Off)
-            {
-                Console.Error.WriteLine("[" + prLevel + "] " + _name + ": " + prMessage);
-            }
+            Console.Error.WriteLine("[" + prLevel + "] " + _name + ": " + prMessage);
         }
 
         /// <summary>
@@ -199,112 +163,52 @@ namespace Torrimex.Toolkit.Patterns.DAO
     /// </summary>
     public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable
     {
-        #region Fields
+        private static XmlSerializer _keySerializer = new XmlSerializer(typeof(TKey));
+        private static XmlSerializer _valueSerializer = new XmlSerializer(typeof(TValue));
 
-        private const string ITEM = "item";
-        private const string KEY = "key";
-        private const string VALUE = "value";
+        public XmlSchema GetSchema()
+        {
+            return null;
+        }
 
-        private static readonly XmlSerializer _keySerializer = new XmlSerializer(typeof(TKey));
-        private static readonly XmlSerializer _valueSerializer = new XmlSerializer(typeof(TValue));
-
-        #endregion
-
-        #region IXmlSerializable
-
-        public XmlSchema GetSchema() { return null; }
-
-        /// <summary>
-        /// Reads the item elements up to the end of the dictionary's element; an item needs a key, a
-        /// missing value gives default(TValue), other elements are skipped.
-        /// </summary>
         public void ReadXml(XmlReader reader)
         {
             bool isEmpty = reader.IsEmptyElement;
             reader.ReadStartElement();
 
-            if (isEmpty)
+            while (!isEmpty && reader.MoveToContent() == XmlNodeType.Element)
             {
-                return;
-            }
-
-            while (reader.MoveToContent() == XmlNodeType.Element)
-            {
-                if (reader.LocalName != ITEM)
-                {
-                    reader.Skip();
-                    continue;
-                }
-
-                bool hasKey = false;
-                TKey key = default(TKey);
-                TValue value = default(TValue);
-                bool isEmptyItem = reader.IsEmptyElement;
-                reader.ReadStartElement();
-
-                while (!isEmptyItem && reader.MoveToContent() == XmlNodeType.Element)
-                {
-                    if (reader.LocalName == KEY && !reader.IsEmptyElement)
-                    {
-                        key = (TKey)ReadContent(reader, _keySerializer);
-                        hasKey = true;
-                    }
-                    else if (reader.LocalName == VALUE && !reader.IsEmptyElement)
-                    {
-                        value = (TValue)ReadContent(reader, _valueSerializer);
-                    }
-                    else
-                    {
-                        reader.Skip();
-                    }
-                }
-
-                if (!isEmptyItem)
-                {
-                    reader.ReadEndElement();
-                }
-                if (!hasKey)
-                {
-                    throw new XmlException("A dictionary item has no key.");
-                }
-
+                reader.ReadStartElement("item");
+                reader.ReadStartElement("key");
+                TKey key = (TKey)_keySerializer.Deserialize(reader);
+                reader.ReadEndElement();
+                reader.ReadStartElement("value");
+                TValue value = (TValue)_valueSerializer.Deserialize(reader);
+                reader.ReadEndElement();
+                reader.ReadEndElement();
                 Add(key, value);
             }
 
-            reader.ReadEndElement();
+            if (!isEmpty)
+            {
+                reader.ReadEndElement();
+            }
         }
 
         public void WriteXml(XmlWriter writer)
         {
-            XmlSerializerNamespaces namespaces = new XmlSerializerNamespaces();
-            namespaces.Add(string.Empty, string.Empty);
-
             foreach (KeyValuePair<TKey, TValue> pair in this)
             {
-                writer.WriteStartElement(ITEM);
-                writer.WriteStartElement(KEY);
-                _keySerializer.Serialize(writer, pair.Key, namespaces);
+                writer.WriteStartElement("item");
+                writer.WriteStartElement("key");
+                _keySerializer.Serialize(writer, pair.Key);
                 writer.WriteEndElement();
-                writer.WriteStartElement(VALUE);
-                _valueSerializer.Serialize(writer, pair.Value, namespaces);
+                writer.WriteStartElement("value");
+                _valueSerializer.Serialize(writer, pair.Value);
                 writer.WriteEndElement();
                 writer.WriteEndElement();
             }
         }
-
-        /// <summary>
-        /// Reads the one serialized element inside a key or value element, and that element's end.
-        /// </summary>
-        private static object ReadContent(XmlReader prReader, XmlSerializer prSerializer)
-        {
-            prReader.ReadStartElement();
-            prReader.MoveToContent();
-            object result = prSerializer.Deserialize(prReader);
-            prReader.ReadEndElement();
-            return result;
-        }
-
-        #endregion
     }
 }
 
@@ -315,13 +219,18 @@ namespace Torrimex.Navsuite.ServerStatusTracking
     /// </summary>
     public sealed class NodeStatusRegister
     {
-        private static readonly NodeStatusRegister _instance = new NodeStatusRegister();
-        private volatile bool _online = true;
+        private static NodeStatusRegister _instance = new NodeStatusRegister();
+        private bool _online = true;
 
-        private NodeStatusRegister() { }
+        public static NodeStatusRegister Instance
+        {
+            get { return _instance; }
+        }
 
-        public static NodeStatusRegister Instance { get { return _instance; } }
-
-        public bool Online { get { return _online; } set { _online = value; } }
+        public bool Online
+        {
+            get { return _online; }
+            set { _online = value; }
+        }
     }
 }

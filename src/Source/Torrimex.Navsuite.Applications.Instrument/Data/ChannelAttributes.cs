@@ -68,11 +68,6 @@ namespace Torrimex.Navsuite.ConfigurationResources
                 return prChannelID == null ? null : (ChannelAttributeRow)Rows.Find(prChannelID);
             }
 
-            protected override DataTable CreateInstance()
-            {
-                return new ChannelAttributeDataTable();
-            }
-
             protected override Type GetRowType()
             {
                 return typeof(ChannelAttributeRow);

@@ -169,11 +169,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
                 Rows.Add(prRow);
             }
 
-            protected override DataTable CreateInstance()
-            {
-                return new PanelsDataTable();
-            }
-
             protected override Type GetRowType()
             {
                 return typeof(PanelsRow);
@@ -268,11 +263,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
             public void AddGaugeRow(GaugeRow prRow)
             {
                 Rows.Add(prRow);
-            }
-
-            protected override DataTable CreateInstance()
-            {
-                return new GaugeDataTable();
             }
 
             protected override Type GetRowType()
@@ -404,11 +394,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
             public void AddGaugeAttributesRow(GaugeAttributesRow prRow)
             {
                 Rows.Add(prRow);
-            }
-
-            protected override DataTable CreateInstance()
-            {
-                return new GaugeAttributesDataTable();
             }
 
             protected override Type GetRowType()

@@ -57,11 +57,6 @@ namespace Torrimex.Navsuite.Data.LocalData
                 return (SettingsRow)Rows.Find(prSetName);
             }
 
-            protected override DataTable CreateInstance()
-            {
-                return new SettingsDataTable();
-            }
-
             protected override Type GetRowType()
             {
                 return typeof(SettingsRow);
