@@ -227,8 +227,6 @@ namespace Torrimex.Navsuite.Applications.Common
         {
             pnlPane.Dock = DockStyle.Fill;
             Controls.Add(pnlPane);
-            Padding = new Padding(2);
-            BackColor = Color.Black;
         }
 
         #region Properties
@@ -272,12 +270,12 @@ namespace Torrimex.Navsuite.Applications.Common
         }
 
         /// <summary>
-        /// Shows the pane's border, the sign of the pane the user works in.
+        /// Shows the pane's border (in the theme's PaneBorder colour), the sign of the pane the user works in.
         /// </summary>
         public bool BorderVisible
         {
-            get { return BackColor == Color.Gold; }
-            set { BackColor = value ? Color.Gold : Color.Black; }
+            get { return pnlPane.Padding.All > 0; }
+            set { pnlPane.Padding = new Padding(value ? 3 : 0); }
         }
 
         /// <summary>
@@ -354,7 +352,7 @@ namespace Torrimex.Navsuite.Applications.Common
 
         protected virtual void RefreshTheme()
         {
-            pnlPane.BackColor = _currentTheme.GetColor("PaneBackground");
+            pnlPane.BackColor = _currentTheme.GetColor("PaneBorder");
         }
 
         #endregion
