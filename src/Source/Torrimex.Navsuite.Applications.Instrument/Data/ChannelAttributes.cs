@@ -1,6 +1,6 @@
-using System;
 using System.Data;
 using System.Globalization;
+using Torrimex.Navsuite.Data;
 
 namespace Torrimex.Navsuite.ConfigurationResources
 {
@@ -47,17 +47,10 @@ namespace Torrimex.Navsuite.ConfigurationResources
         /// <summary>
         /// The ChannelAttribute table, keyed by ChannelID.
         /// </summary>
-        public class ChannelAttributeDataTable : DataTable
+        public class ChannelAttributeDataTable : TypedTable<ChannelAttributeRow>
         {
-            public ChannelAttributeDataTable() : base("ChannelAttribute")
+            public ChannelAttributeDataTable() : base("ChannelAttribute", COLUMN_NAMES)
             {
-                Locale = CultureInfo.InvariantCulture;
-                foreach (string name in COLUMN_NAMES)
-                {
-                    Columns.Add(new DataColumn(name, typeof(string), null, MappingType.Element));
-                }
-                Columns["ChannelID"].AllowDBNull = false;
-                PrimaryKey = new DataColumn[] { Columns["ChannelID"] };
             }
 
             /// <summary>
@@ -65,47 +58,37 @@ namespace Torrimex.Navsuite.ConfigurationResources
             /// </summary>
             public ChannelAttributeRow FindByChannelID(string prChannelID)
             {
-                return prChannelID == null ? null : (ChannelAttributeRow)Rows.Find(prChannelID);
-            }
-
-            protected override Type GetRowType()
-            {
-                return typeof(ChannelAttributeRow);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder prBuilder)
-            {
-                return new ChannelAttributeRow(prBuilder);
+                return FindByKey(prChannelID);
             }
         }
 
         /// <summary>
         /// The attributes of one channel; each property reads null when the column holds DBNull.
         /// </summary>
-        public class ChannelAttributeRow : DataRow
+        public class ChannelAttributeRow : TypedRow
         {
             internal ChannelAttributeRow(DataRowBuilder prBuilder) : base(prBuilder)
             {
             }
 
-            public string Abbreviation { get { return this["Abbreviation"] as string; } }
-            public string PossibleGaugeTypes { get { return this["PossibleGaugeTypes"] as string; } }
-            public string DampingFactor { get { return this["DampingFactor"] as string; } }
-            public string DundasScaleMin { get { return this["DundasScaleMin"] as string; } }
-            public string DundasScaleMax { get { return this["DundasScaleMax"] as string; } }
-            public string DundasScaleStep { get { return this["DundasScaleStep"] as string; } }
-            public string DundasRange1Enabled { get { return this["DundasRange1Enabled"] as string; } }
-            public string DundasRange1Min { get { return this["DundasRange1Min"] as string; } }
-            public string DundasRange1Max { get { return this["DundasRange1Max"] as string; } }
-            public string DundasRange1Color { get { return this["DundasRange1Color"] as string; } }
-            public string DundasRange2Enabled { get { return this["DundasRange2Enabled"] as string; } }
-            public string DundasRange2Min { get { return this["DundasRange2Min"] as string; } }
-            public string DundasRange2Max { get { return this["DundasRange2Max"] as string; } }
-            public string DundasRange2Color { get { return this["DundasRange2Color"] as string; } }
-            public string DundasRange3Enabled { get { return this["DundasRange3Enabled"] as string; } }
-            public string DundasRange3Min { get { return this["DundasRange3Min"] as string; } }
-            public string DundasRange3Max { get { return this["DundasRange3Max"] as string; } }
-            public string DundasRange3Color { get { return this["DundasRange3Color"] as string; } }
+            public string Abbreviation { get { return GetString("Abbreviation"); } }
+            public string PossibleGaugeTypes { get { return GetString("PossibleGaugeTypes"); } }
+            public string DampingFactor { get { return GetString("DampingFactor"); } }
+            public string DundasScaleMin { get { return GetString("DundasScaleMin"); } }
+            public string DundasScaleMax { get { return GetString("DundasScaleMax"); } }
+            public string DundasScaleStep { get { return GetString("DundasScaleStep"); } }
+            public string DundasRange1Enabled { get { return GetString("DundasRange1Enabled"); } }
+            public string DundasRange1Min { get { return GetString("DundasRange1Min"); } }
+            public string DundasRange1Max { get { return GetString("DundasRange1Max"); } }
+            public string DundasRange1Color { get { return GetString("DundasRange1Color"); } }
+            public string DundasRange2Enabled { get { return GetString("DundasRange2Enabled"); } }
+            public string DundasRange2Min { get { return GetString("DundasRange2Min"); } }
+            public string DundasRange2Max { get { return GetString("DundasRange2Max"); } }
+            public string DundasRange2Color { get { return GetString("DundasRange2Color"); } }
+            public string DundasRange3Enabled { get { return GetString("DundasRange3Enabled"); } }
+            public string DundasRange3Min { get { return GetString("DundasRange3Min"); } }
+            public string DundasRange3Max { get { return GetString("DundasRange3Max"); } }
+            public string DundasRange3Color { get { return GetString("DundasRange3Color"); } }
         }
 
         #endregion

@@ -1,6 +1,6 @@
-using System;
 using System.Data;
 using System.Globalization;
+using Torrimex.Navsuite.Data;
 
 namespace Torrimex.Navsuite.Data.GlobalData
 {
@@ -80,22 +80,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
         }
 
         /// <summary>
-        /// Adds string columns to a table and makes the first one its primary key (not null).
-        /// </summary>
-        private static void AddKeyedStringColumns(DataTable prTable, params string[] prNames)
-        {
-            prTable.Locale = CultureInfo.InvariantCulture;
-
-            foreach (string name in prNames)
-            {
-                prTable.Columns.Add(new DataColumn(name, typeof(string), null, MappingType.Element));
-            }
-
-            // a key name unique in the set, so that a schema written with the data reads back
-            prTable.Constraints.Add(new UniqueConstraint(prTable.TableName + "Key", prTable.Columns[0], true));
-        }
-
-        /// <summary>
         /// Copies rows into a typed array.
         /// </summary>
         private static T[] ToTypedRows<T>(DataRow[] prRows) where T : DataRow
@@ -110,26 +94,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
             return typedRows;
         }
 
-        /// <summary>
-        /// Base of the typed rows: string columns read null for DBNull and store DBNull for null.
-        /// </summary>
-        public abstract class TypedRow : DataRow
-        {
-            protected TypedRow(DataRowBuilder prBuilder) : base(prBuilder)
-            {
-            }
-
-            protected string GetString(string prColumn)
-            {
-                return this[prColumn] as string;
-            }
-
-            protected void SetString(string prColumn, string prValue)
-            {
-                this[prColumn] = (object)prValue ?? DBNull.Value;
-            }
-        }
-
         #endregion
 
         #region Panels
@@ -137,11 +101,10 @@ namespace Torrimex.Navsuite.Data.GlobalData
         /// <summary>
         /// The Panels table: PanelID (key), PanelName, DashboardID, InstrumentsBar (bool).
         /// </summary>
-        public class PanelsDataTable : DataTable
+        public class PanelsDataTable : TypedTable<PanelsRow>
         {
-            public PanelsDataTable() : base("Panels")
+            public PanelsDataTable() : base("Panels", "PanelID", "PanelName", "DashboardID")
             {
-                AddKeyedStringColumns(this, "PanelID", "PanelName", "DashboardID");
                 Columns.Add(new DataColumn("InstrumentsBar", typeof(bool), null, MappingType.Element));
             }
 
@@ -150,7 +113,7 @@ namespace Torrimex.Navsuite.Data.GlobalData
             /// </summary>
             public PanelsRow FindByPanelID(string prPanelID)
             {
-                return prPanelID == null ? null : (PanelsRow)Rows.Find(prPanelID);
+                return FindByKey(prPanelID);
             }
 
             /// <summary>
@@ -167,16 +130,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
             public void AddPanelsRow(PanelsRow prRow)
             {
                 Rows.Add(prRow);
-            }
-
-            protected override Type GetRowType()
-            {
-                return typeof(PanelsRow);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder prBuilder)
-            {
-                return new PanelsRow(prBuilder);
             }
         }
 
@@ -233,12 +186,11 @@ namespace Torrimex.Navsuite.Data.GlobalData
         /// The Gauge table: GaugeID (key), PanelID, CutoutID, GaugeType, AssemblyName, ChannelName,
         /// SensorName, ChannelID, XCoordinate, YCoordinate, Width, Height (all strings).
         /// </summary>
-        public class GaugeDataTable : DataTable
+        public class GaugeDataTable : TypedTable<GaugeRow>
         {
-            public GaugeDataTable() : base("Gauge")
+            public GaugeDataTable() : base("Gauge", "GaugeID", "PanelID", "CutoutID", "GaugeType", "AssemblyName", "ChannelName",
+                                           "SensorName", "ChannelID", "XCoordinate", "YCoordinate", "Width", "Height")
             {
-                AddKeyedStringColumns(this, "GaugeID", "PanelID", "CutoutID", "GaugeType", "AssemblyName", "ChannelName",
-                                      "SensorName", "ChannelID", "XCoordinate", "YCoordinate", "Width", "Height");
             }
 
             /// <summary>
@@ -246,7 +198,7 @@ namespace Torrimex.Navsuite.Data.GlobalData
             /// </summary>
             public GaugeRow FindByGaugeID(string prGaugeID)
             {
-                return prGaugeID == null ? null : (GaugeRow)Rows.Find(prGaugeID);
+                return FindByKey(prGaugeID);
             }
 
             /// <summary>
@@ -263,16 +215,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
             public void AddGaugeRow(GaugeRow prRow)
             {
                 Rows.Add(prRow);
-            }
-
-            protected override Type GetRowType()
-            {
-                return typeof(GaugeRow);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder prBuilder)
-            {
-                return new GaugeRow(prBuilder);
             }
         }
 
@@ -373,11 +315,10 @@ namespace Torrimex.Navsuite.Data.GlobalData
         /// <summary>
         /// The GaugeAttributes table: UniqueKey (key), GaugeID, AttributeName, AttributeValue.
         /// </summary>
-        public class GaugeAttributesDataTable : DataTable
+        public class GaugeAttributesDataTable : TypedTable<GaugeAttributesRow>
         {
-            public GaugeAttributesDataTable() : base("GaugeAttributes")
+            public GaugeAttributesDataTable() : base("GaugeAttributes", "UniqueKey", "GaugeID", "AttributeName", "AttributeValue")
             {
-                AddKeyedStringColumns(this, "UniqueKey", "GaugeID", "AttributeName", "AttributeValue");
             }
 
             /// <summary>
@@ -394,16 +335,6 @@ namespace Torrimex.Navsuite.Data.GlobalData
             public void AddGaugeAttributesRow(GaugeAttributesRow prRow)
             {
                 Rows.Add(prRow);
-            }
-
-            protected override Type GetRowType()
-            {
-                return typeof(GaugeAttributesRow);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder prBuilder)
-            {
-                return new GaugeAttributesRow(prBuilder);
             }
         }
 

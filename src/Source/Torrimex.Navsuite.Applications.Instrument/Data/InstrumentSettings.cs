@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 using System.Globalization;
 
@@ -37,16 +36,10 @@ namespace Torrimex.Navsuite.Data.LocalData
         /// <summary>
         /// The Settings table: setName (key), setValue.
         /// </summary>
-        public class SettingsDataTable : DataTable
+        public class SettingsDataTable : TypedTable<SettingsRow>
         {
-            public SettingsDataTable() : base("Settings")
+            public SettingsDataTable() : base("Settings", "setName", "setValue")
             {
-                Locale = CultureInfo.InvariantCulture;
-                DataColumn setName = new DataColumn("setName", typeof(string), null, MappingType.Element);
-                setName.AllowDBNull = false;
-                Columns.Add(setName);
-                Columns.Add(new DataColumn("setValue", typeof(string), null, MappingType.Element));
-                PrimaryKey = new DataColumn[] { setName };
             }
 
             /// <summary>
@@ -54,24 +47,14 @@ namespace Torrimex.Navsuite.Data.LocalData
             /// </summary>
             public SettingsRow FindBysetName(string prSetName)
             {
-                return (SettingsRow)Rows.Find(prSetName);
-            }
-
-            protected override Type GetRowType()
-            {
-                return typeof(SettingsRow);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder prBuilder)
-            {
-                return new SettingsRow(prBuilder);
+                return FindByKey(prSetName);
             }
         }
 
         /// <summary>
         /// A row of the Settings table; string values read as null when they hold DBNull.
         /// </summary>
-        public class SettingsRow : DataRow
+        public class SettingsRow : TypedRow
         {
             internal SettingsRow(DataRowBuilder prBuilder) : base(prBuilder)
             {
@@ -82,7 +65,7 @@ namespace Torrimex.Navsuite.Data.LocalData
             /// </summary>
             public string setValue
             {
-                get { return this["setValue"] as string; }
+                get { return GetString("setValue"); }
             }
         }
 
