@@ -15,8 +15,8 @@ namespace InstrumentHost
 {
     /// <summary>
     /// The host's part of the suite's shell: one window with the main instrument pane above and the
-    /// instrument bar below, the pane the user works in activated, maximize/restore on request,
-    /// and channel values fed from standard input.
+    /// instrument bar below, each with its soft-key menu beside it, the pane the user works in activated,
+    /// maximize/restore on request, and channel values fed from standard input.
     /// </summary>
     public class HostForm : Form
     {
@@ -65,6 +65,7 @@ namespace InstrumentHost
             AppUnavailableReason reason;
             PaneBaseControl pane = _application.ChangePaneContents(new ChangePaneContentsEventArgs(prSubType), out reason);
             Control control = pane;
+            Panel slot = new Panel();
 
             if (pane == null)
             {
@@ -76,9 +77,14 @@ namespace InstrumentHost
             else
             {
                 pane.Enter += delegate { ActivatePane(pane); };
+                pane.MenuArea.Enter += delegate { ActivatePane(pane); };
+                slot.Controls.Add(pane.MenuArea);
             }
 
-            Controls.Add(control);
+            control.Dock = DockStyle.Fill;
+            slot.Controls.Add(control);
+            control.BringToFront();
+            Controls.Add(slot);
             return control;
         }
 
@@ -136,17 +142,17 @@ namespace InstrumentHost
         private void LayoutPanes()
         {
             Rectangle area = ClientRectangle;
-            _mainPane.Visible = (_maximizedPane == null || _maximizedPane == _mainPane);
-            _barPane.Visible = (_maximizedPane == null || _maximizedPane == _barPane);
+            _mainPane.Parent.Visible = (_maximizedPane == null || _maximizedPane == _mainPane);
+            _barPane.Parent.Visible = (_maximizedPane == null || _maximizedPane == _barPane);
 
             if (_maximizedPane != null)
             {
-                _maximizedPane.Bounds = area;
+                _maximizedPane.Parent.Bounds = area;
             }
             else
             {
-                _mainPane.Bounds = new Rectangle(0, 0, area.Width, area.Height - BAR_HEIGHT);
-                _barPane.Bounds = new Rectangle(0, area.Height - BAR_HEIGHT, area.Width, BAR_HEIGHT);
+                _mainPane.Parent.Bounds = new Rectangle(0, 0, area.Width, area.Height - BAR_HEIGHT);
+                _barPane.Parent.Bounds = new Rectangle(0, area.Height - BAR_HEIGHT, area.Width, BAR_HEIGHT);
             }
         }
 

@@ -274,6 +274,8 @@ namespace Instrument.Tests
             Assert.True(Ui.Panels.Panels.Rows.Cast<InstrumentFormPanel.PanelsRow>().Single(p => p.PanelName == "Strip").InstrumentsBar);
             var gauge = bar.Gauge<GaugeNumeric>(1);
             Assert.Equal((true, bar.Height - 8), (gauge.Visible, gauge.Height));
+            Rectangle shown = bar._pnlInstruments.RectangleToScreen(bar._pnlInstruments.ClientRectangle);
+            Assert.True(shown.Contains(gauge.RectangleToScreen(gauge.ClientRectangle)) && host.RectangleToScreen(host.ClientRectangle).Contains(shown));
             Assert.Equal(new[] { "Main" }, host.Main().PanelList());
         });
 
@@ -296,18 +298,17 @@ namespace Instrument.Tests
         [Fact]
         public void J12_PaneMaximizesHidesWhatDoesNotFitRedrawsOnThemeAndMovesFocusWithKeys() => Ui.Run(() =>
         {
-            Ui.AddPanel("Row", 3, false, (2, typeof(GaugeNumeric), "Vessel.SOG"), (4, typeof(GaugeNumeric), "Vessel.Depth"));
+            Ui.AddPanel("Four", 2, false, (2, typeof(GaugeNumeric), "Vessel.SOG"), (3, typeof(GaugeNumeric), "Vessel.Depth"), (4, typeof(GaugeNumeric), "Vessel.Depth"));
             var host = Ui.Host();
             var pane = host.Main();
-            host.ClientSize = new Size(500, 600);
-            Assert.Equal((true, false), (pane.Cutout(2).Visible, pane.Cutout(4).Visible));
+            host.ClientSize = new Size(800, 500);
+            Assert.Equal((true, false), (pane.Cutout(3).Visible, pane.Cutout(4).Visible));
 
             pane.Press("btnConfigureGauge");
             Assert.Equal((true, false, true), (pane.PaneIsMaximized, host.BarPane.Visible, pane.Cutout(4).Visible));
 
-            pane.Key(Keys.Down);
-            Assert.True(((IFocusable)pane.Cutout(1)).ShowFocus);
             pane.Key(Keys.Right);
+            Assert.True(((IFocusable)pane.Cutout(2)).ShowFocus);
             pane.Key(Keys.Enter);
             Assert.True(((ICutout)pane.Cutout(2)).Selected);
             Assert.True(pane.ApplicationMenu.GetButton("btnDeleteInstrument").Enabled);

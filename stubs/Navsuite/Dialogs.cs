@@ -42,7 +42,7 @@ namespace Torrimex.Navsuite.UI
     public delegate void NodeClicked(object sender, NodeClickedEventArgs e);
 
     /// <summary>
-    /// A dialog of the pane: a title, its content and its soft-key menu below.
+    /// A dialog of the pane: a title and its content; the pane shows its soft-key menu in the menu area.
     /// </summary>
     public class NavDialog : UserControl
     {
@@ -76,14 +76,8 @@ namespace Torrimex.Navsuite.UI
             get { return _dialogMenu; }
             set
             {
-                if (_dialogMenu != null)
-                {
-                    Controls.Remove(_dialogMenu);
-                }
-
                 _dialogMenu = value;
-                _dialogMenu.Dock = DockStyle.Bottom;
-                Controls.Add(_dialogMenu);
+                _dialogMenu.Dock = DockStyle.Fill;
             }
         }
 
@@ -106,7 +100,7 @@ namespace Torrimex.Navsuite.UI
         internal Control ReturnFocus { get; set; }
 
         /// <summary>
-        /// Adds the content, filling the space between the title and the menu.
+        /// Adds the content, filling the space below the title.
         /// </summary>
         protected void AddContent(Control prContent)
         {

@@ -222,9 +222,13 @@ namespace Torrimex.Navsuite.Applications.Common
         private List<NavDialog> _openDialogs = new List<NavDialog>();
         private Panel _message;
         private Control _focusBeforeMessage;
+        private Panel _menuArea = new Panel();
 
         protected PaneBaseControl()
         {
+            // The window keeps the active control: its menu lies outside the pane, so a control selected in the
+            // pane while the menu has the focus would otherwise enter the pane again from each Enter handler.
+            SetStyle(ControlStyles.ContainerControl, false);
             pnlPane.Dock = DockStyle.Fill;
             Controls.Add(pnlPane);
         }
@@ -244,15 +248,25 @@ namespace Torrimex.Navsuite.Applications.Common
             {
                 if (_ApplicationMenu != null)
                 {
-                    Controls.Remove(_ApplicationMenu);
+                    _menuArea.Controls.Remove(_ApplicationMenu);
                 }
 
                 _ApplicationMenu = value;
                 _ApplicationMenu.FocusManager = _PaneFocusManager;
-                _ApplicationMenu.Dock = UseMenuIndicator() == MenuIndicatorMode.PaneButtonAbove ? DockStyle.Top : DockStyle.Bottom;
-                Controls.Add(_ApplicationMenu);
-                pnlPane.BringToFront();
+                _ApplicationMenu.Dock = DockStyle.Fill;
+                _menuArea.Height = _ApplicationMenu.Height;
+                _menuArea.Dock = UseMenuIndicator() == MenuIndicatorMode.PaneButtonAbove ? DockStyle.Top : DockStyle.Bottom;
+                _menuArea.Controls.Add(_ApplicationMenu);
             }
+        }
+
+        /// <summary>
+        /// The pane's soft-key menu as the shell shows it beside the pane, outside the pane's bounds, docked on
+        /// the side the pane asks for: the application menu, covered by the open dialog's menu while there is one.
+        /// </summary>
+        public Panel MenuArea
+        {
+            get { return _menuArea; }
         }
 
         public Theme CurrentTheme
@@ -275,7 +289,7 @@ namespace Torrimex.Navsuite.Applications.Common
         public bool BorderVisible
         {
             get { return pnlPane.Padding.All > 0; }
-            set { pnlPane.Padding = new Padding(value ? 3 : 0); }
+            set { pnlPane.Padding = new Padding(value ? 2 : 0); }
         }
 
         /// <summary>
@@ -405,6 +419,8 @@ namespace Torrimex.Navsuite.Applications.Common
             _openDialogs.Add(dialog);
             dialog.ReturnFocus = FocusedControl();
             Controls.Add(dialog);
+            _menuArea.Controls.Add(dialog.DialogMenu);
+            dialog.DialogMenu.BringToFront();
             dialog.Visible = true;
             dialog.BringToFront();
             dialog.SelectNextControl(dialog, true, true, true, true);
@@ -428,6 +444,7 @@ namespace Torrimex.Navsuite.Applications.Common
             {
                 ReturnFocus(prDialog.ReturnFocus);
                 Controls.Remove(prDialog);
+                _menuArea.Controls.Remove(prDialog.DialogMenu);
                 SetFocusableControls();
             }
         }
@@ -453,9 +470,9 @@ namespace Torrimex.Navsuite.Applications.Common
         /// </summary>
         private void ReturnFocus(Control prControl)
         {
-            if (prControl != null && !prControl.IsDisposed && Contains(prControl) && prControl.CanFocus)
+            if (prControl != null && !prControl.IsDisposed && (Contains(prControl) || _menuArea.Contains(prControl)) && prControl.CanFocus)
             {
-                ActiveControl = prControl;
+                FindForm().ActiveControl = prControl;
                 prControl.Focus();
             }
         }
