@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Torrimex.Navsuite.Applications.Common;
@@ -9,6 +10,7 @@ using Torrimex.Navsuite.Data.GlobalData;
 using Torrimex.Navsuite.Data.LocalData;
 using Torrimex.Navsuite.DataCommon;
 using Torrimex.Navsuite.ServerStatusTracking;
+using Torrimex.Navsuite.SharedLocalModules;
 using Torrimex.PanelInstruments;
 using Xunit;
 
@@ -95,6 +97,10 @@ namespace Instrument.Tests
             host.Feed("Vessel.SOG 8.5");
             host.Feed("Vessel.Depth 40");
             var pane = host.Main();
+            string tall = Path.Combine(DataDirectoryHelper.ResourcesPath, "ThemeTall.xml");
+            File.WriteAllText(tall, File.ReadAllText(Path.Combine(DataDirectoryHelper.ResourcesPath, "Theme.xml")).Replace("ScaleY=\"1\"", "ScaleY=\"1.2\""));
+            pane.ApplyTheme(new Theme(tall));
+            File.Delete(tall);
 
             pane.Press("btnAddNewPanel");
             Assert.Equal(new[] { 1, 2, 3 }, pane._pnlInstruments.Controls.OfType<PanelDashboard>().Select(c => (int)c.Tag).OrderBy(i => i));
@@ -110,12 +116,13 @@ namespace Instrument.Tests
             pane.Pick(2);
             pane.ChooseChannel("Vessel.Depth");
             pane.Press("btnConfigGaugeSetGaugeType");
+            Ui.AddPanel("Bridge", 1, false); // another pane saves one of that name meanwhile
             pane.Press("btnConfigGaugeFinish");
 
-            var panel = Ui.Panels.Panels.Rows.Cast<InstrumentFormPanel.PanelsRow>().Single();
+            var panel = Ui.Panels.Panels.Rows.Cast<InstrumentFormPanel.PanelsRow>().Single(p => p.DashboardID == "2");
             Assert.Equal(("Bridge", "2"), (panel.PanelName, panel.DashboardID));
-            Assert.Equal(new[] { "1 Torrimex.PanelInstruments.GaugeNumeric Vessel.SOG", "2 Torrimex.PanelInstruments.Gauge240 Vessel.Depth" },
-                         panel.GetGaugeRows().Select(g => g.CutoutID + " " + g.GaugeType + " " + g.ChannelID).OrderBy(s => s));
+            Assert.Equal(new[] { "1 Torrimex.PanelInstruments.GaugeNumeric Vessel.SOG 20,75", "2 Torrimex.PanelInstruments.Gauge240 Vessel.Depth 280,75" },
+                         panel.GetGaugeRows().Select(g => g.CutoutID + " " + g.GaugeType + " " + g.ChannelID + " " + g.XCoordinate + "," + g.YCoordinate).OrderBy(s => s));
             Assert.Equal("8.5", pane.Gauge<GaugeNumeric>(1).Value);
             Assert.Equal(40, pane.Gauge<Gauge240>(2).Pointer());
             Assert.Equal("MainPanel", pane.ApplicationMenu.CurrentPanelName);
@@ -315,6 +322,12 @@ namespace Instrument.Tests
             pane.Key(Keys.Up);
             pane.Key(Keys.Tab);
             Assert.True(((IFocusable)pane.Cutout(2)).ShowFocus);
+            pane.Key(Keys.Left);
+            pane.Key(Keys.Enter);
+            Bitmap painted = new Bitmap(8, 8);
+            pane.Cutout(1).DrawToBitmap(painted, new Rectangle(0, 0, 8, 8));
+            pane.Cutout(1).DrawToBitmap(painted, new Rectangle(0, 0, 8, 8));
+            Assert.Equal((true, Color.Red.ToArgb()), (((IFocusable)pane.Cutout(1)).ShowFocus, painted.GetPixel(1, 1).ToArgb()));
 
             pane.Press("btnCancel");
             Assert.Equal((false, true, false), (pane.PaneIsMaximized, host.BarPane.Visible, pane.Cutout(4).Visible));

@@ -55,14 +55,15 @@ namespace Torrimex.Navsuite.Applications.Common
 
     /// <summary>
     /// A theme read from Resources/Theme.xml: named colours, images from Resources/Images,
-    /// named sizes and locations, and the scale from design to screen units.
+    /// named sizes and locations, and the scales from design to screen units across and down.
     /// </summary>
     public class Theme
     {
         private static Theme _default;
 
         private string _folder;
-        private double _scale = 1.0;
+        private double _scaleX = 1.0;
+        private double _scaleY = 1.0;
         private Dictionary<string, Color> _colors = new Dictionary<string, Color>();
         private Dictionary<string, Size> _sizes = new Dictionary<string, Size>();
         private Dictionary<string, Point> _locations = new Dictionary<string, Point>();
@@ -73,7 +74,8 @@ namespace Torrimex.Navsuite.Applications.Common
             _folder = Path.GetDirectoryName(prFile);
             XmlDocument document = new XmlDocument();
             document.Load(prFile);
-            _scale = double.Parse(document.DocumentElement.GetAttribute("Scale"), System.Globalization.CultureInfo.InvariantCulture);
+            _scaleX = double.Parse(document.DocumentElement.GetAttribute("ScaleX"), System.Globalization.CultureInfo.InvariantCulture);
+            _scaleY = double.Parse(document.DocumentElement.GetAttribute("ScaleY"), System.Globalization.CultureInfo.InvariantCulture);
 
             foreach (XmlElement element in document.DocumentElement.ChildNodes)
             {
@@ -140,20 +142,28 @@ namespace Torrimex.Navsuite.Applications.Common
 
         public Size ScaleSize(Size prSize)
         {
-            return new Size((int)Math.Round(prSize.Width * _scale), (int)Math.Round(prSize.Height * _scale));
+            return new Size((int)Math.Round(prSize.Width * _scaleX), (int)Math.Round(prSize.Height * _scaleY));
         }
 
         public Point ScalePoint(Point prPoint)
         {
-            return new Point((int)Math.Round(prPoint.X * _scale), (int)Math.Round(prPoint.Y * _scale));
+            return new Point((int)Math.Round(prPoint.X * _scaleX), (int)Math.Round(prPoint.Y * _scaleY));
         }
 
         /// <summary>
-        /// Converts a screen dimension back to the design (default) dimension.
+        /// Converts a horizontal screen dimension back to the design (default) dimension.
         /// </summary>
         public int SetXDimensionForDefault(int prValue)
         {
-            return (int)Math.Round(prValue / _scale);
+            return (int)Math.Round(prValue / _scaleX);
+        }
+
+        /// <summary>
+        /// Converts a vertical screen dimension back to the design (default) dimension.
+        /// </summary>
+        public int SetYDimensionForDefault(int prValue)
+        {
+            return (int)Math.Round(prValue / _scaleY);
         }
     }
 

@@ -120,7 +120,6 @@ namespace Torrimex.PanelInstruments
                 }
                 else
                 {
-                    _overrideFocused = false;
                     brush = new SolidBrush(_selectColor);
                 }
                 e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
@@ -170,6 +169,7 @@ namespace Torrimex.PanelInstruments
                 else
                 {
                     _selected = false;
+                    _overrideFocused = false;
                     if (!_focused)
                     {
                         HideBackground();
@@ -222,6 +222,7 @@ namespace Torrimex.PanelInstruments
                 else
                 {
                     _focused = false;
+                    _overrideFocused = false;
                     if (_selected)
                     {
                         ShowBackground();

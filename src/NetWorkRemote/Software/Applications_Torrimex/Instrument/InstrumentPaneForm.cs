@@ -415,7 +415,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
                                 string gaugeType = type.ToString();
                                 string dllName = "DundasWinGauge.dll";
                                 string locationX = _currentTheme.SetXDimensionForDefault(control.Location.X).ToString();
-                                string locationY = _currentTheme.SetXDimensionForDefault(control.Location.Y).ToString();
+                                string locationY = _currentTheme.SetYDimensionForDefault(control.Location.Y).ToString();
                                 string width = control.Width.ToString();
                                 string height = control.Height.ToString();
                                 string tag = control.Tag.ToString();

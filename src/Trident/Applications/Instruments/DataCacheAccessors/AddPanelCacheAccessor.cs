@@ -27,7 +27,7 @@ namespace Torrimex.Navsuite.Applications.Instrument.DataCacheAccessors
         {
             InstrumentFormPanel instr = dataSet as InstrumentFormPanel;
             
-            DataRow[] existingPanelRows = instr.Panels.Select("PanelName='" + EscapeFilterValue(_PanelName) + "' AND InstrumentsBar='" + _InstrumentBar + "'");
+            DataRow[] existingPanelRows = instr.Panels.Select("PanelName='" + EscapeFilterValue(_PanelName) + "' AND DashboardID='" + EscapeFilterValue(_DashboardID) + "' AND InstrumentsBar='" + _InstrumentBar + "'");
 
             InstrumentFormPanel.PanelsRow panelRow;
 
