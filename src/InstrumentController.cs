@@ -66,7 +66,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
 
 			_paneLocal._NamePanelDialog = new NavNameInputDialog("NamePanel");
 			_paneLocal._NamePanelDialog.DialogMenu = menuController.GetMenu(ApplicationDialogMenu.InstrumentPanelNamePanel, _paneLocal.GetNamePanelDelegates(), _paneLocal._NamePanelDialog.Key);
-			_paneLocal._NamePanelDialog.TextBoxContentChanged += new NavTextboxContentChangedEventHandler(_paneLocal.NamePanelDialogContectChanged);
+			_paneLocal._NamePanelDialog.TextBoxContentChanged += new NavTextboxContentChangedEventHandler(_paneLocal.NamePanelDialogContentChanged);
 			_paneLocal._NamePanelDialog.DialogTitle = LT.Get("Name New Panel");
 			_paneLocal.RegisterDialog(_paneLocal._NamePanelDialog);
 		}

@@ -347,25 +347,25 @@ namespace Torrimex.Navsuite.Applications.Instrument
             {
                 ApplicationMenu.SetCurrentPanel(CONFIG_GAUGE);
 
-                int cutoutID;
+                int dashboardID;
 
                 if (_isInstrumentsBar)
                 {
-                    cutoutID = INSTRUMENT_BAR_ID;
+                    dashboardID = INSTRUMENT_BAR_ID;
                 }
                 else
                 {
-                    cutoutID = Convert.ToInt32(_cutoutSelection.ToString());
+                    dashboardID = Convert.ToInt32(_cutoutSelection.ToString());
                 }
 
-                _dashboard = _dashboards.CurrentDashboards[cutoutID];
+                _dashboard = _dashboards.CurrentDashboards[dashboardID];
                 _pnlInstruments.Controls.Clear();
 
                 this.DoConfigGauge();
             }
             catch (Exception ex)
             {
-                TraceLogFilter.WriteLine(TraceLevel.Error, "Error in DDoSelectDashboardNext: " + ex.Message);
+                TraceLogFilter.WriteLine(TraceLevel.Error, "Error in DoSelectDashboardNext: " + ex.Message);
             }
         }
 
@@ -926,7 +926,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         {
             _currentDashboardType = DashboardType.Dashboard;
             Dashboard dashboard = null;
-            int cutoutID = 0;
+            int dashboardID = 0;
 
             string settingsKeyName = _isInstrumentsBar ? "PanelIDBar" : "PanelIDMain";
 
@@ -993,14 +993,14 @@ namespace Torrimex.Navsuite.Applications.Instrument
 
                         if (_isInstrumentsBar)
                         {
-                            cutoutID = INSTRUMENT_BAR_ID;
+                            dashboardID = INSTRUMENT_BAR_ID;
                         }
                         else
                         {
-                            cutoutID = Convert.ToInt32(currentPanel.DashboardID);
+                            dashboardID = Convert.ToInt32(currentPanel.DashboardID);
                         }
 
-                        dashboard = _dashboards.CurrentDashboards[cutoutID];
+                        dashboard = _dashboards.CurrentDashboards[dashboardID];
 
                         if (dashboard != null)
                         {
@@ -1185,8 +1185,8 @@ namespace Torrimex.Navsuite.Applications.Instrument
                 // where no gauge is present yet.
                 foreach (KeyValuePair<int, Cutout> cutout in prDashboard.Cutouts)
                 {
-                    string dataset = "CutoutID=" + cutout.Value.ID.ToString() + " AND PanelID='" + _currentPanelID + "'";
-                    DataRow[] gaugeMatches = _globalDataset.Gauge.Select(dataset);
+                    string gaugeFilter = "CutoutID=" + cutout.Value.ID.ToString() + " AND PanelID='" + _currentPanelID + "'";
+                    DataRow[] gaugeMatches = _globalDataset.Gauge.Select(gaugeFilter);
 
                     if (gaugeMatches.Length == 0 || _newPanelInProgress)
                     {
@@ -1458,7 +1458,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
             {
                 ShowMessageOkCancel(LT.Get("_PanelChangedMsg"),
                                     LT.Get("Confirm Cancel"),
-                                    new NavMessageResponseDelegate(this.OnDialogResponseCongigGaugeCancel));
+                                    new NavMessageResponseDelegate(this.OnDialogResponseConfigGaugeCancel));
             }
             else
             {
@@ -2036,7 +2036,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         /// <summary>
         /// The delegate on completing a config gauge cancel
         /// </summary>
-        private void OnDialogResponseCongigGaugeCancel(object prSender, NavMessageResponseEventArgs e)
+        private void OnDialogResponseConfigGaugeCancel(object prSender, NavMessageResponseEventArgs e)
         {
             if (e.Confirmed)
             {
@@ -2058,7 +2058,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         /// Applies the settings from the instrument settings dataset to the instrument control
         /// </summary>
         /// <param name="prInstrument">target instrument</param>
-        /// <param name="prAttributeName">Attribine to be applied</param>
+        /// <param name="prAttributeName">Attribute to be applied</param>
         /// <param name="prAttributeValue">Value to be applied</param>
         private void ApplySettingToInstrument(object prInstrument, string prAttributeName, string prAttributeValue)
         {
@@ -2663,9 +2663,9 @@ namespace Torrimex.Navsuite.Applications.Instrument
         /// </summary>
         public ArrayList GetLoadPanelDelegates()
         {
-            ArrayList massMask = new ArrayList();
-            massMask.Add(new MultiChangedEventHandler(this.DoReturnFromLoadPanel));
-            return massMask;
+            ArrayList delegates = new ArrayList();
+            delegates.Add(new MultiChangedEventHandler(this.DoReturnFromLoadPanel));
+            return delegates;
         }
 
         /// <summary>
@@ -2677,9 +2677,9 @@ namespace Torrimex.Navsuite.Applications.Instrument
 
             lock (this._globalDataset.Panels)
             {
-                foreach (DataRow index in _globalDataset.Panels.Select("InstrumentsBar='" + _isInstrumentsBar.ToString() + "'"))
+                foreach (DataRow row in _globalDataset.Panels.Select("InstrumentsBar='" + _isInstrumentsBar.ToString() + "'"))
                 {
-                    InstrumentFormPanel.PanelsRow panel = (InstrumentFormPanel.PanelsRow)index;
+                    InstrumentFormPanel.PanelsRow panel = (InstrumentFormPanel.PanelsRow)row;
                     string[] panelTemp = { panel.PanelName };
 
                     _LoadPanelDialog.GridAddRow(panel.PanelID, panelTemp);
@@ -2713,12 +2713,12 @@ namespace Torrimex.Navsuite.Applications.Instrument
         /// </summary>
         public ArrayList GetSelectChannelDelegates()
         {
-            ArrayList massMask = new ArrayList();
-            massMask.Add(new MultiChangedEventHandler(this.DoSelectDataChannel));
-            massMask.Add(new MultiChangedEventHandler(this.DoCancelChooseChannel));
-            massMask.Add(new MultiChangedEventHandler(this.DoActiveChannels));
+            ArrayList delegates = new ArrayList();
+            delegates.Add(new MultiChangedEventHandler(this.DoSelectDataChannel));
+            delegates.Add(new MultiChangedEventHandler(this.DoCancelChooseChannel));
+            delegates.Add(new MultiChangedEventHandler(this.DoActiveChannels));
 
-            return massMask;
+            return delegates;
         }
         #endregion
 
@@ -2729,8 +2729,8 @@ namespace Torrimex.Navsuite.Applications.Instrument
         public void DisplayChannels()
         {
             ArrayList channelGroups = new ArrayList();
-            string branchTemp = string.Empty;
-            int branchCount = 0;
+            string branchName = string.Empty;
+            int branchIndex = 0;
 
             // clear map of previously displayed items
             _SelectDataChannelDialog.TreeClearAll();
@@ -2766,22 +2766,22 @@ namespace Torrimex.Navsuite.Applications.Instrument
 
                             if (channelAbbreviation != null)
                             {
-                                branchTemp = LT.Get(clientChannel.UserChannelGroup);
+                                branchName = LT.Get(clientChannel.UserChannelGroup);
 
-                                if (channelGroups.Contains(branchTemp))
+                                if (channelGroups.Contains(branchName))
                                 {
-                                    branchCount = (channelGroups.LastIndexOf(branchTemp));
+                                    branchIndex = (channelGroups.LastIndexOf(branchName));
                                 }
                                 else
                                 {
-                                    channelGroups.Add(branchTemp);
-                                    branchCount = (channelGroups.Count - 1);
-                                    _SelectDataChannelDialog.TreeAddBranch(branchTemp);
+                                    channelGroups.Add(branchName);
+                                    branchIndex = (channelGroups.Count - 1);
+                                    _SelectDataChannelDialog.TreeAddBranch(branchName);
                                 }
 
                                 // add channel on
                                 channelAbbreviation = LT.GetOptional(channelAbbreviation);
-                                _SelectDataChannelDialog.TreeAddLeafToBranch(branchCount, clientChannel.ChannelID,
+                                _SelectDataChannelDialog.TreeAddLeafToBranch(branchIndex, clientChannel.ChannelID,
                                                                channelText + (channelAbbreviation == string.Empty ? "" : " (" + channelAbbreviation + ")"));
                             }
                         }
@@ -2867,14 +2867,14 @@ namespace Torrimex.Navsuite.Applications.Instrument
 
         #region Panel delegates and handlers
         /// <summary>
-        /// Construct a list delegates - match order to defined actions in ResourceConfigPanelOrganiser.xml
+        /// Construct a list delegates - match order to defined actions in resourceConfigInstruments.xml
         /// </summary>
         public ArrayList GetNamePanelDelegates()
         {
-            ArrayList massMask = new ArrayList();
-            massMask.Add(new MultiChangedEventHandler(this.DoNamePanel));
-            massMask.Add(new MultiChangedEventHandler(this.DoCancelNameDialog));
-            return massMask;
+            ArrayList delegates = new ArrayList();
+            delegates.Add(new MultiChangedEventHandler(this.DoNamePanel));
+            delegates.Add(new MultiChangedEventHandler(this.DoCancelNameDialog));
+            return delegates;
         }
 
         private void DoNamePanel(object sender, MultiChangedEventArgs e)
@@ -2894,7 +2894,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
             this.CloseDialog();
         }
 
-        public void NamePanelDialogContectChanged(object sender, NavTextboxContentChangedArgs e)
+        public void NamePanelDialogContentChanged(object sender, NavTextboxContentChangedArgs e)
         {
             if (e.NewContent == null || e.NewContent == string.Empty)
             {

@@ -10,7 +10,7 @@ namespace Torrimex.Navsuite.Applications.Instrument.DataCacheAccessors
 	/// Example use:
     /// <code>
 	/// SetPanelNameCacheAccessor access = new SetPanelNameCacheAccessor( "NewPanelName", "PanelID" );
-	/// DataCachingChannel.Instance.AccessCache( access );
+	/// DataCache.Instance.AccessDataCache( access );
     /// </code>
 	/// </example>
 	/// </summary>

@@ -24,7 +24,7 @@ namespace Torrimex.PanelInstruments
             numericIndicator1.LedDimColor = System.Drawing.Color.Empty;
             numericIndicator1.Location.X = 30;
             numericIndicator1.Location.Y = 72;
-            numericIndicator1.Name = "asdf";
+            numericIndicator1.Name = "Default";
             numericIndicator1.Parent = "CircularGauges.Default";
             numericIndicator1.SeparatorColor = System.Drawing.Color.White;
             numericIndicator1.ShadowOffset = 1F;

@@ -541,10 +541,10 @@ namespace Torrimex.PanelInstruments
             string id = channel.ChannelID;
             if ((id.Contains("Vessel.Heading.Ground")) || (id.Contains("Vessel.Heading.Compass")))
             {
-                string tt = channel.TextValue.Substring(channel.TextValue.Length - 1);
-                if ((tt == "T") || (tt == "M"))
+                string headingReference = channel.TextValue.Substring(channel.TextValue.Length - 1);
+                if ((headingReference == "T") || (headingReference == "M"))
                 {
-                    unit += " " + tt;
+                    unit += " " + headingReference;
                 }
             }
             Units = unit;
