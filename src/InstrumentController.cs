@@ -49,8 +49,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
 		{
 			_paneLocal._LoadPanelDialog = new NavScrollingGridDialog("LoadPanel");
 			_paneLocal._LoadPanelDialog.DialogMenu = menuController.GetMenu(ApplicationDialogMenu.InstrumentPanelLoadPanel, _paneLocal.GetLoadPanelDelegates(), _paneLocal._LoadPanelDialog.Key);
-            float[] c = new float[] { 1.0f };
-			_paneLocal._LoadPanelDialog.GridInitialise(1, 45, c);
+			_paneLocal._LoadPanelDialog.GridInitialise(1, 45, new float[] { 1.0f });
 				_paneLocal._LoadPanelDialog.DialogTitle = LT.Get("Select Instrument Panel");
 			_paneLocal.DisplayPanels();
 			_paneLocal.RegisterDialog(_paneLocal._LoadPanelDialog);

@@ -1143,8 +1143,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
                     instrumentCutout.AddControl(uc);
 
                     string instrumentImageName = _dashboards.CurrentDashboards[cutout.Value.ID].ThumbnailImage;
-                    Image img = _currentTheme.GetImage(instrumentImageName);
-                    uc.BackgroundImage = img;
+                    uc.BackgroundImage = _currentTheme.GetImage(instrumentImageName);
 
                     uc.ResumeLayout();
 
@@ -2581,7 +2580,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         {
             if (!PaneIsMaximized)
             {
-                EventMediator.EventMediatorFacade.Publish(new Torrimex.Navsuite.EventMediatorPublishableEvents.InstrumentAutoMinMaxEventArgs());
+                EventMediatorFacade.Publish(new InstrumentAutoMinMaxEventArgs());
             }
         }
 
@@ -2592,7 +2591,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         {
             if (PaneIsMaximized)
             {
-                EventMediator.EventMediatorFacade.Publish(new Torrimex.Navsuite.EventMediatorPublishableEvents.InstrumentAutoMinMaxEventArgs());                
+                EventMediatorFacade.Publish(new InstrumentAutoMinMaxEventArgs());                
             }
         }
 
@@ -2611,8 +2610,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         {
             if (prRemoveFromDataStore)
             {
-                string gaugeName = prGauge.Name;
-                _deletedControls.Add(gaugeName);
+                _deletedControls.Add(prGauge.Name);
             }
 
             this.UnSubscribeToChannel(prGauge.ChannelID, prGauge);
@@ -2637,7 +2635,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
         [EventHandlerAttribute(typeof(InstrumentsPanelsChangedArgs))]
         private void OnInstrumentsPanelChanged(string panelChanged, bool renamed, bool deleted, bool changed)
         {
-            _globalDataset = this._globalDataset = DataCache.Instance.GetDataSet(typeof(InstrumentFormPanel), true) as InstrumentFormPanel;
+            _globalDataset = DataCache.Instance.GetDataSet(typeof(InstrumentFormPanel), true) as InstrumentFormPanel;
 
             if (panelChanged == _currentPanelID)
             {
@@ -2680,9 +2678,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
                 foreach (DataRow row in _globalDataset.Panels.Select("InstrumentsBar='" + _isInstrumentsBar.ToString() + "'"))
                 {
                     InstrumentFormPanel.PanelsRow panel = (InstrumentFormPanel.PanelsRow)row;
-                    string[] panelTemp = { panel.PanelName };
-
-                    _LoadPanelDialog.GridAddRow(panel.PanelID, panelTemp);
+                    _LoadPanelDialog.GridAddRow(panel.PanelID, new string[] { panel.PanelName });
                 }
 
                 _LoadPanelDialog.GridScrollToTop();
@@ -2821,8 +2817,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
             {
                 if (_currentCutoutControl as GaugeNavsuite != null)
                 {
-                    string gaugeName = _currentCutoutControl.Name;
-                    this._deletedControls.Add(gaugeName);
+                    this._deletedControls.Add(_currentCutoutControl.Name);
                     deleteOriginalGauge = true;
                 }
 
@@ -2860,7 +2855,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
 
         private void DoActiveChannels(object sender, MultiChangedEventArgs e)
         {
-            this.ShowActiveChannels = (e.EventTemplate.DomainData == "On") ? true : false;
+            this.ShowActiveChannels = (e.EventTemplate.DomainData == "On");
             this.DisplayChannels();
         }
         #endregion

@@ -29,7 +29,6 @@ namespace Torrimex.PanelInstruments
 
             foreach (string file in dashboardFiles)
             {
-                dash = new Dashboard();
                 dash = Dashboard.LoadDashboard(file);
                 _dashboards.Add(dash.ID, dash);
             }

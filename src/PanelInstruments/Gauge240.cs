@@ -31,7 +31,6 @@ namespace Torrimex.PanelInstruments
             numericIndicator1.ShowDecimalPoint = true;
             numericIndicator1.Size.Height = 10;
             numericIndicator1.Size.Width = 40;
-            numericIndicator1.IndicatorStyle = Dundas.Gauges.WinControl.NumericIndicatorStyle.Digital;
             numericIndicator1.Value = 46.28;
             this.NumericIndicators.Add(numericIndicator1);
         }

@@ -81,8 +81,8 @@ namespace Torrimex.PanelInstruments
             circularRange2.FillGradientType = Dundas.Gauges.WinControl.RangeGradientType.None;
             circularRange2.InRangeLabelColor = SCALE_LABEL_COLOR;
             circularRange2.InRangeTickMarkColor = TICK_MARK_COLOR;
-            circularRange2.StartValue = 0;
-            circularRange2.EndValue = 0;
+            circularRange2.StartValue = RANGE_DEFAULT_START_VALUE;
+            circularRange2.EndValue = RANGE_DEFAULT_STOP_VALUE;
             circularRange2.StartWidth = RANGE_WIDTH;
             circularRange2.Visible = false;
             circularGauge1.Ranges.Add(circularRange2);
@@ -94,8 +94,8 @@ namespace Torrimex.PanelInstruments
             circularRange3.FillGradientType = Dundas.Gauges.WinControl.RangeGradientType.None;
             circularRange3.InRangeLabelColor = SCALE_LABEL_COLOR;
             circularRange3.InRangeTickMarkColor = TICK_MARK_COLOR;
-            circularRange3.StartValue = 0;
-            circularRange3.EndValue = 0;
+            circularRange3.StartValue = RANGE_DEFAULT_START_VALUE;
+            circularRange3.EndValue = RANGE_DEFAULT_STOP_VALUE;
             circularRange3.StartWidth = RANGE_WIDTH;
             circularRange3.Visible = false;
             circularGauge1.Ranges.Add(circularRange3);

@@ -191,7 +191,7 @@ namespace Torrimex.PanelInstruments
                     }
                     else
                     {
-                        ((GaugeCircular)this).BackColor = _selectColor;
+                        BackColor = _selectColor;
                     }
                 }
                 else
@@ -203,7 +203,7 @@ namespace Torrimex.PanelInstruments
                     }
                     else
                     {
-                        ((GaugeCircular)this).BackColor = _notSelectedOrFocusedColor;
+                        BackColor = _notSelectedOrFocusedColor;
                     }
                 }
                 
@@ -288,7 +288,7 @@ namespace Torrimex.PanelInstruments
                 }
                 else
                 {
-                    return ((GaugeCircular)this).BackColor == _focusColor;
+                    return BackColor == _focusColor;
                 }
             }
             set
@@ -301,7 +301,7 @@ namespace Torrimex.PanelInstruments
                     }
                     else
                     {
-                        ((GaugeCircular)this).BackColor = _focusColor;
+                        BackColor = _focusColor;
                     }
                 }
                 else
@@ -314,7 +314,7 @@ namespace Torrimex.PanelInstruments
                         }
                         else
                         {
-                            ((GaugeCircular)this).BackColor = _selectColor;
+                            BackColor = _selectColor;
                         }
                     }
                     else
@@ -325,7 +325,7 @@ namespace Torrimex.PanelInstruments
                         }
                         else
                         {
-                            ((GaugeCircular)this).BackColor = _notSelectedOrFocusedColor;
+                            BackColor = _notSelectedOrFocusedColor;
                         }
                     }
                 }

@@ -298,10 +298,7 @@ namespace Torrimex.PanelInstruments
 
         #endregion . IFocusable
     }
-}
 
-namespace Torrimex.PanelInstruments
-{
     /// <summary>
     /// A selectable cutout of the dashboard selector: a frame whose border shows
     /// whether it is selected or focused, around an inner panel holding the added

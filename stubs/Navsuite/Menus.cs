@@ -321,7 +321,7 @@ namespace Torrimex.Navsuite.Common.UI
         /// <summary>
         /// Whether the application's menu is available to the user.
         /// </summary>
-        public new bool Available
+        public bool Available
         {
             get { return _available; }
             set

@@ -287,7 +287,7 @@ namespace Torrimex.Navsuite.Applications.Common
         /// <summary>
         /// Whether the application is available in this pane.
         /// </summary>
-        public new bool Available
+        public bool Available
         {
             get { return _available; }
             set { _available = value; }
