@@ -22,7 +22,7 @@ namespace Instrument.Tests
     public class JobTests
     {
         [Fact]
-        public void J01_StartOfflineIsRefusedOnlineDrawsTheLastShownPanelElseTheFirst() => Ui.Run(() =>
+        public void StartOfflineIsRefusedOnlineDrawsTheLastShownPanelElseTheFirst() => Ui.Run(() =>
         {
             NodeStatusRegister.Instance.Online = false;
             Assert.Null(new InstrumentApplication().ChangePaneContents(new ChangePaneContentsEventArgs(""), out AppUnavailableReason reason));
@@ -46,7 +46,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J02_GaugesShowTitleUnitsAndValueOfTheirChannel() => Ui.Run(() =>
+        public void GaugesShowTitleUnitsAndValueOfTheirChannel() => Ui.Run(() =>
         {
             Ui.AddPanel("Live", 2, false, (1, typeof(GaugeNumeric), "Vessel.SOG"), (2, typeof(Gauge240), "Vessel.Depth"),
                         (3, typeof(Gauge360), "Vessel.Heading.Ground"), (4, typeof(GaugeNumeric), "Vessel.Pos"));
@@ -72,7 +72,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J03_LoadPanelListsThisModesPanelsAndDrawsTheChosenOne() => Ui.Run(() =>
+        public void LoadPanelListsThisModesPanelsAndDrawsTheChosenOne() => Ui.Run(() =>
         {
             Ui.AddPanel("Alpha", 1, false, (1, typeof(GaugeNumeric), "Vessel.SOG"));
             string beta = Ui.AddPanel("Beta", 2, false, (2, typeof(GaugeNumeric), "Vessel.Depth"));
@@ -91,7 +91,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J04_NewPanelFromSelectorNamedConfiguredAndSaved() => Ui.Run(() =>
+        public void NewPanelFromSelectorNamedConfiguredAndSaved() => Ui.Run(() =>
         {
             var host = Ui.Host();
             host.Feed("Vessel.SOG 8.5");
@@ -129,7 +129,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J05_ConfigureGaugesChannelTypeDeleteAndSave() => Ui.Run(() =>
+        public void ConfigureGaugesChannelTypeDeleteAndSave() => Ui.Run(() =>
         {
             Ui.AddPanel("Alpha", 2, false, (1, typeof(GaugeNumeric), "Vessel.SOG"), (2, typeof(GaugeNumeric), "Vessel.Pos"),
                         (3, typeof(Gauge240), "Vessel.Depth"));
@@ -161,7 +161,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J06_DialScaleAndRangesAreConfigured() => Ui.Run(() =>
+        public void DialScaleAndRangesAreConfigured() => Ui.Run(() =>
         {
             Ui.AddPanel("Dial", 1, false, (1, typeof(Gauge240), "Vessel.SOG"));
             var pane = Ui.Host().Main();
@@ -195,7 +195,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J07_PersistedGaugeSettingsAreSavedAndAppliedWhenDrawn() => Ui.Run(() =>
+        public void PersistedGaugeSettingsAreSavedAndAppliedWhenDrawn() => Ui.Run(() =>
         {
             Ui.AddPanel("Dial", 1, false, (1, typeof(Gauge240), "Vessel.Depth"));
             var pane = Ui.Host().Main();
@@ -219,7 +219,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J08_RenamedPanelIsStoredAndRelistedInTheOtherPane() => Ui.Run(() =>
+        public void RenamedPanelIsStoredAndRelistedInTheOtherPane() => Ui.Run(() =>
         {
             string alpha = Ui.AddPanel("Alpha", 1, false);
             var other = Ui.Host().Main();
@@ -234,7 +234,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J09_DeletedPanelLosesItsGaugesAndTheNextPanelIsShown() => Ui.Run(() =>
+        public void DeletedPanelLosesItsGaugesAndTheNextPanelIsShown() => Ui.Run(() =>
         {
             string alpha = Ui.AddPanel("Alpha", 1, false, (1, typeof(Gauge240), "Vessel.SOG"));
             Ui.AddPanel("Beta", 2, false, (2, typeof(GaugeNumeric), "Vessel.Depth"));
@@ -260,7 +260,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J10_InstrumentBarNamesStraightAwayAndKeepsDigitalGaugesAtItsHeight() => Ui.Run(() =>
+        public void InstrumentBarNamesStraightAwayAndKeepsDigitalGaugesAtItsHeight() => Ui.Run(() =>
         {
             Ui.AddPanel("Main", 1, false);
             var host = Ui.Host();
@@ -287,7 +287,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J11_PanelChangedInOnePaneIsRedrawnInTheOther() => Ui.Run(() =>
+        public void PanelChangedInOnePaneIsRedrawnInTheOther() => Ui.Run(() =>
         {
             Ui.AddPanel("Alpha", 1, false, (1, typeof(GaugeNumeric), "Vessel.SOG"), (2, typeof(GaugeNumeric), "Vessel.Depth"));
             var other = Ui.Host().Main();
@@ -303,7 +303,7 @@ namespace Instrument.Tests
         });
 
         [Fact]
-        public void J12_PaneMaximizesHidesWhatDoesNotFitRedrawsOnThemeAndMovesFocusWithKeys() => Ui.Run(() =>
+        public void PaneMaximizesHidesWhatDoesNotFitRedrawsOnThemeAndMovesFocusWithKeys() => Ui.Run(() =>
         {
             Ui.AddPanel("Four", 2, false, (2, typeof(GaugeNumeric), "Vessel.SOG"), (3, typeof(GaugeNumeric), "Vessel.Depth"), (4, typeof(GaugeNumeric), "Vessel.Depth"));
             var host = Ui.Host();
