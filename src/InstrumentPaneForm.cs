@@ -2926,7 +2926,7 @@ namespace Torrimex.Navsuite.Applications.Instrument
             }
             else
             {
-                newFocus = (_cutoutSelection as IFocusable) ?? _currentCutoutGaugeControl as IFocusable;
+                newFocus = (_currentCutoutControl as IFocusable) ?? _currentCutoutGaugeControl as IFocusable;
             }
             
             if (newFocus != null)

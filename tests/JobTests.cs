@@ -328,6 +328,9 @@ namespace Instrument.Tests
             pane.Cutout(1).DrawToBitmap(painted, new Rectangle(0, 0, 8, 8));
             pane.Cutout(1).DrawToBitmap(painted, new Rectangle(0, 0, 8, 8));
             Assert.Equal((true, Color.Red.ToArgb()), (((IFocusable)pane.Cutout(1)).ShowFocus, painted.GetPixel(1, 1).ToArgb()));
+            pane.Key(Keys.Tab);
+            pane.Key(Keys.Tab);
+            Assert.Equal((true, false), (((IFocusable)pane.Cutout(1)).ShowFocus, ((IFocusable)pane.Cutout(2)).ShowFocus));
 
             pane.Press("btnCancel");
             Assert.Equal((false, true, false), (pane.PaneIsMaximized, host.BarPane.Visible, pane.Cutout(4).Visible));

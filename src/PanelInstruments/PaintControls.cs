@@ -123,6 +123,7 @@ namespace Torrimex.PanelInstruments
                     brush = new SolidBrush(_selectColor);
                 }
                 e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
+                brush.Dispose();
             }
             e.Graphics.DrawImage(_foregroundImage, 0, 0, Width, Height);
         }
